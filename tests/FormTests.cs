@@ -4,7 +4,6 @@ using System.Drawing;
 using System.IO;
 using System.Reflection;
 using System.Windows.Forms;
-using Velriza.Debugger;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
