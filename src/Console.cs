@@ -82,6 +82,7 @@ namespace Velriza.Debugger
 		{
 			// Editable only if Position lies on the last line after the prompt. Example: Text
 			// length 20, last line ">>abc" (5), prompt 2: positions 17..20 pass, 16 fails.
+			if (base.Lines.Length == 0) return false; // without data, nothing is editable
 			return (((this.Text.Length - Position) + m_Prompt.Length) <= base.Lines[base.Lines.Length - 1].Length);
 		}
 
@@ -136,9 +137,12 @@ namespace Velriza.Debugger
 						if (CanOperatable(base.SelectionStart - 1))
 						{
 							// Moves the caret back one and selects that character so the
-							// assignment below removes it.
-							base.SelectionStart --;
-							if (this.SelectionLength == 0) this.SelectionLength = 1;
+							// assignment below removes it; a selection is removed as it stands.
+							if (this.SelectionLength == 0)
+							{
+								base.SelectionStart --;
+								this.SelectionLength = 1;
+							}
 							this.SelectedText = string.Empty;
 						}
 						break;

@@ -165,10 +165,12 @@ namespace Velriza.Debugger
 			}
 
 			// 已经绘制
-			if (DrawEdge_Drawed) return;
+			// A paint has filled the caption over the bevel, so it passes its Graphics to redraw it.
+			if (DrawEdge_Drawed && graphics == null) return;
 
 			// 绘制内容
-			if (graphics == null) graphics = base.CreateGraphics();
+			Graphics created = null;
+			if (graphics == null) graphics = created = base.CreateGraphics();
 			Point pt1 = new Point(x1, y1);
 			Point pt2 = new Point(x1, y2);
 			Point pt3 = new Point(x2, y1);
@@ -194,6 +196,7 @@ namespace Velriza.Debugger
 
 			p1.Dispose();
 			p2.Dispose();
+			if (created != null) created.Dispose();
 
 			DrawEdge_Drawed = true;
 		}
@@ -249,11 +252,14 @@ namespace Velriza.Debugger
 				BrushBK = m_BrushBackground;
 			}
 			graphics.FillRectangle(BrushBK, rect1);
+			if (m_Focused) BrushBK.Dispose();
 
 			Rectangle rect2 = new Rectangle(base.Width - 20, 0, 16, 16);
 			graphics.DrawString(base.Text, base.Font, BrushFont, new Point(2, 2));
 			// The Webdings "r" glyph is drawn as the close button inside the caption bar.
-			graphics.DrawString("r", new Font("Webdings", 8), BrushFont, rect2);
+			Font FontClose = new Font("Webdings", 8);
+			graphics.DrawString("r", FontClose, BrushFont, rect2);
+			FontClose.Dispose();
 
 			BrushFont.Dispose();
 

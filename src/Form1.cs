@@ -862,13 +862,14 @@ namespace Velriza.Debugger
 			try
 			{
 				doc.Load(openFileDialog1.FileName);	
-				// The outline is cleared only after a successful load; the builder still receives
-				// the document even when loading fails, and its analysis events refill the
-				// outline.
+				// The outline is cleared only after a successful load; a file that fails to load is
+				// reported and the documents already loaded are kept.
 				tvOutline.Nodes.Clear();
 			}
-			catch(Exception )
+			catch(Exception ex)
 			{
+				AddOutput("Error on loading document, message:"+ex.Message);
+				return;
 			}			
 			Builder.Clear();
 			tbOutput.Text="";
@@ -884,7 +885,7 @@ namespace Velriza.Debugger
 			// SelectedValueChanged, which would otherwise reload objects while the list is being
 			// rebuilt. Items are cleared before the guard check, so a nested call still empties
 			// the list.
-			if (cbDocuments.Tag==(object)1)
+			if (object.Equals(cbDocuments.Tag,1))
 				return;
 			cbDocuments.Tag=1;
 			foreach(string s in Builder.Documents.Keys)
@@ -913,8 +914,7 @@ namespace Velriza.Debugger
 			if (cbDocuments.Items.Count!=0)
 				cbDocuments.SelectedIndex=0;
 
-			// Resetting the tag to 0 boxes a fresh value, so the reference comparison above fails
-			// on the next call and a rebuild is allowed again.
+			// Resetting the tag to 0 allows the next rebuild.
 			cbDocuments.Tag=0;
 		}
 
@@ -1182,12 +1182,18 @@ namespace Velriza.Debugger
 				return;
 			
 			StreamWriter sw=new StreamWriter(saveFileDialog1.FileName,false,Encoding.Default);
-			// Any sender other than the two output items saves the debug console text.
-			if (sender==miSaveOutput || sender==miSaveOutput2)
-				sw.Write(tbOutput.Text);
-			else
-				sw.Write(console1.Text);
-			sw.Close();
+			try
+			{
+				// Any sender other than the two output items saves the debug console text.
+				if (sender==miSaveOutput || sender==miSaveOutput2)
+					sw.Write(tbOutput.Text);
+				else
+					sw.Write(console1.Text);
+			}
+			finally
+			{
+				sw.Close();
+			}
 			sw=null;
 		}
 

@@ -133,8 +133,8 @@ namespace Velriza.Debugger.Tests
 			Assert.Equal(new string[] { "MainForm:Form", "OkButton:Button" }, Texts(Find<TreeView>("tvObjects").Nodes));
 
 			Open("broken.xml");
-			Assert.EndsWith("Finished", Find<TextBox>("tbOutput").Text.Trim());
-			Assert.Empty(documents.Items);
+			Assert.Contains("] Error on loading document, message:", Find<TextBox>("tbOutput").Text);
+			Assert.Equal(2, documents.Items.Count);
 		}
 
 		[Fact]
@@ -230,9 +230,11 @@ namespace Velriza.Debugger.Tests
 			Assert.Equal("Please input help to get help\r\n>>", console.Text);
 			Type(console, "exec add(1,23");
 			Key(console, Keys.Back);
+			console.Select(console.Text.Length - 3, 2);
+			Key(console, Keys.Back);
 			console.SelectionStart = console.Text.Length - 1;
 			Key(console, Keys.Delete);
-			Type(console, "5)");
+			Type(console, "1,5)");
 			Assert.Equal("exec add(1,5)", console.CommandLine);
 			console.SelectionStart = 3;
 			Type(console, "x");
@@ -244,6 +246,8 @@ namespace Velriza.Debugger.Tests
 			console.SelectionStart = console.Text.Length;
 			Key(console, Keys.Up);
 			Assert.Equal("exec add(1,5)", console.CommandLine);
+			// A console that has no text yet takes a key without failing.
+			Type(new Console(), "a");
 		}
 
 		[Fact]
@@ -302,6 +306,11 @@ namespace Velriza.Debugger.Tests
 				Raise(pane, "OnClick", EventArgs.Empty);
 				Application.DoEvents();
 				Assert.True(pane.Focused);
+				// The bevel drawn while the mouse is over the close button survives a repaint.
+				Raise(pane, "OnMouseMove", new MouseEventArgs(MouseButtons.None, 0, 0, 0, 0));
+				Bitmap shot = new Bitmap(pane.Width, pane.Height);
+				pane.DrawToBitmap(shot, new Rectangle(0, 0, pane.Width, pane.Height));
+				Assert.Equal(Color.White.ToArgb(), shot.GetPixel(pane.Width - 20, 12).ToArgb());
 				Raise(pane, "OnClick", EventArgs.Empty);
 				Assert.False(pane.Visible || item.Checked);
 			}
