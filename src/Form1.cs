@@ -926,11 +926,10 @@ namespace Velriza.Debugger
 			if (doc==null)
 				return;
 			TreeNode n;
-			StrObjDictionary him=(StrObjDictionary)doc;
 			object o;
-			foreach(string ss in him.Keys)
+			foreach(string ss in doc.Keys)
 			{
-				o=him[ss];
+				o=doc[ss];
 				if (o!=null)
 					n=new TreeNode(String.Format("{0,10}:{1} ",ss,o.GetType().Name),-1,-1);
 				else
@@ -968,7 +967,7 @@ namespace Velriza.Debugger
 		private void cbDocuments_SelectedValueChanged(object sender, System.EventArgs e)
 		{
 			if (cbDocuments.Text.Length!=0)
-				LoadObjects((string)cbDocuments.Text);
+				LoadObjects(cbDocuments.Text);
 		}
 
 		private void menuItem4_Click(object sender, System.EventArgs e)
